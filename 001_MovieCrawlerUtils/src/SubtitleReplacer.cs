@@ -36,7 +36,7 @@ public static class SubtitleReplacer
         {
             StartInfo = new System.Diagnostics.ProcessStartInfo
             {
-                FileName = ".\\ffmpeg.exe",
+                FileName = "ffmpeg",
                 Arguments = arguments,
                 RedirectStandardOutput = true,
                 // Do not redirect standard error to avoid deadlocks

@@ -7,7 +7,7 @@ class Program
 {
     static void Main(string[] args)
     {
-        string baseUrl = "https://videosite.example";
+        string baseUrl = args.Length > 0 ? args[0] : "https://videosite.example";
         // The browser stays open until a key is pressed, since the driver is never quit.
         IWebDriver driver = new EdgeDriver();
         Login(driver, baseUrl);
@@ -36,7 +36,7 @@ class Program
             var sources = driver.FindElements(By.ClassName("s-item"));
             foreach (var source in sources)
             {
-                var videoLinks = source.FindElements(By.ClassName(""));
+                var videoLinks = source.FindElements(By.TagName("a"));
             }
         }
 
