@@ -43,7 +43,7 @@ public class CrawlerTests
 
         var signIn = lines.IndexOf("POST /sign-in user@example.com");
         var listing = lines.FindIndex(l => l.StartsWith("GET /?ad-s=1&type=series&") && l.EndsWith(" user@example.com"));
-        Assert.InRange(signIn, 0, listing - 1);
+        Assert.True(signIn >= 0 && signIn < listing, string.Join("\n", lines));
         var posts = JsonDocument.Parse(File.ReadAllText(Path.Combine(root, "stubs", "posts.json"))).RootElement.EnumerateArray().ToList();
         var series = Enumerable.Range(0, posts.Count).Where(i => posts[i].GetProperty("type").GetString() == "series");
         Assert.All(series, i => Assert.InRange(lines.IndexOf($"GET /post/{i} user@example.com"), listing + 1, lines.Count));
