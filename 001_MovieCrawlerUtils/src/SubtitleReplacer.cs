@@ -28,11 +28,12 @@ public static class SubtitleReplacer
         catch (Exception ex)
         {
             Console.WriteLine("An error occurred: " + ex.Message);
+            throw;
         }
     }
     private static void RunFFmpeg(string arguments)
     {
-        System.Diagnostics.Process process = new()
+        using System.Diagnostics.Process process = new()
         {
             StartInfo = new System.Diagnostics.ProcessStartInfo
             {
@@ -46,6 +47,7 @@ public static class SubtitleReplacer
         };
         process.Start();
         process.WaitForExit();
+        if (process.ExitCode != 0) throw new Exception("ffmpeg exited with code " + process.ExitCode + ": " + arguments);
     }
     public static void ReplaceSubtitles(string videoPath)
     {
@@ -67,8 +69,8 @@ public static class SubtitleReplacer
             }
 
             // Extract the subtitles from the video file.
-            File.Copy(videoPath, tempVideoFullPath);
-            RunFFmpeg($"-sub_charenc UTF-8 -i \"{videoPath}\" -map 0:s:0 \"{subtitlePath}\"");
+            File.Copy(videoPath, tempVideoFullPath, true);
+            RunFFmpeg($"-sub_charenc UTF-8 -i \"{videoPath}\" -map 0:s:0 -y \"{subtitlePath}\"");
             RunFFmpeg($"-i \"{tempVideoFullPath}\" -map 0 -map -0:s -c copy -y \"{videoPath}\"");
 
             string[] lines = File.ReadAllLines(subtitlePath);
@@ -126,6 +128,7 @@ public static class SubtitleReplacer
         catch (Exception e)
         {
             LogException(e, "FFMPEG Error", "");
+            throw;
         }
     }
 

@@ -8,8 +8,8 @@ class Program
     static void Main(string[] args)
     {
         string baseUrl = args.Length > 0 ? args[0] : "https://videosite.example";
-        // The browser stays open until a key is pressed, since the driver is never quit.
-        IWebDriver driver = new EdgeDriver();
+        // The browser stays open until a key is pressed; the driver is quit when Main ends.
+        using IWebDriver driver = new EdgeDriver();
         Login(driver, baseUrl);
 
         // Adjust the URL to navigate to the appropriate page containing the videos
