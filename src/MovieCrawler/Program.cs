@@ -49,20 +49,20 @@ class Program
     {
         driver.Navigate().GoToUrl(baseUrl + "/sign-in");
 
-       var l = driver.FindElement(By.Name("username"));
-       var p = driver.FindElement(By.Name("password"));
+        var usernameField = driver.FindElement(By.Name("username"));
+        var passwordField = driver.FindElement(By.Name("password"));
         // The sign-in button is located by its absolute position in the page layout, so any change
         // to that markup makes this lookup throw.
-        var q = driver.FindElement(By.XPath("//*[@id=\"top\"]/div[2]/div[1]/div/form/div[4]/button"));
+        var signInButton = driver.FindElement(By.XPath("//*[@id=\"top\"]/div[2]/div[1]/div/form/div[4]/button"));
 
 
         // Clearing first keeps any prefilled text from being joined to the typed value.
-        l.Clear();
-        l.SendKeys("user@example.com"); // Replace with your username
+        usernameField.Clear();
+        usernameField.SendKeys("user@example.com"); // Replace with your username
 
-        p.Clear();
-        p.SendKeys("YOUR_PASSWORD"); // Replace with your password
+        passwordField.Clear();
+        passwordField.SendKeys("YOUR_PASSWORD"); // Replace with your password
 
-        q.Click();
+        signInButton.Click();
     }
 }
