@@ -67,7 +67,7 @@ public static class DataUtils
         var seasons = JsonConvert.DeserializeObject<List<Season>>(File.ReadAllText("./Archive/Seasons.json"))!;
         var series = JsonConvert.DeserializeObject<List<Series>>(File.ReadAllText("./Archive/Series.json"))!;
 
-        var result = series.Where(x => !x.IsAdded).Select(s => new GroupedSeries
+        return series.Where(x => !x.IsAdded).Select(s => new GroupedSeries
         {
             Id = s.Id,
             Title = s.Title,
@@ -84,14 +84,12 @@ public static class DataUtils
                         Quality = qualityGroup.Key,
                         SubTypes = qualityGroup.GroupBy(e => e.Type.ToString()).Select(subTypeGroup => new GroupedSubType
                         {
-                            SubType = subTypeGroup.Key.ToString(),
+                            SubType = subTypeGroup.Key,
                             Episodes = subTypeGroup.ToList()
                         }).ToList()
                     }).ToList()
             }).ToList()
         }).ToList();
-
-        return result;
     }
 
     /// <summary>
@@ -105,7 +103,7 @@ public static class DataUtils
         var seasons = JsonConvert.DeserializeObject<List<Season>>(File.ReadAllText("./Archive/Seasons.json"))!;
         var series = JsonConvert.DeserializeObject<List<Series>>(File.ReadAllText("./Archive/Series.json"))!;
 
-        var result = series.Where(x => x.Id == id).Select(s => new GroupedSeries
+        return series.Where(x => x.Id == id).Select(s => new GroupedSeries
         {
             Id = s.Id,
             Title = s.Title,
@@ -122,14 +120,12 @@ public static class DataUtils
                         Quality = qualityGroup.Key,
                         SubTypes = qualityGroup.GroupBy(e => e.Type.ToString()).Select(subTypeGroup => new GroupedSubType
                         {
-                            SubType = subTypeGroup.Key.ToString(),
+                            SubType = subTypeGroup.Key,
                             Episodes = subTypeGroup.ToList()
                         }).ToList()
                     }).ToList()
             }).ToList()
         }).FirstOrDefault();
-
-        return result;
     }
 
     public static Guid? AddSeries(Series series)

@@ -57,15 +57,14 @@ public static class SubtitleReplacer
             if (analysis.SubtitleStreams.Count == 0) return;
             Console.WriteLine("Replacing subtitles from video file...");
             string ext = Path.GetExtension(videoPath);
-            string tempVideoPath = "temp" + ext;
-            string tempVideoFullPath = @".\" + tempVideoPath;
+            string tempVideoFullPath = @".\temp" + ext;
             string subtitlePath = @".\dimamoviez.srt";
 
             string subtitleData = "";
-            foreach (var key in analysis.SubtitleStreams[0].Tags.ToList())
+            foreach (var tag in analysis.SubtitleStreams[0].Tags.ToList())
             {
-                if (key.Key.ToLower().Contains("empire")) continue;
-                subtitleData += $" -metadata:s:s:0 {key.Key}={key.Value}";
+                if (tag.Key.ToLower().Contains("empire")) continue;
+                subtitleData += $" -metadata:s:s:0 {tag.Key}={tag.Value}";
             }
 
             // Extract the subtitles from the video file.
